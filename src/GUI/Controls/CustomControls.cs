@@ -91,9 +91,9 @@ namespace GUI.Controls {
          }
 
          private string GridViewSortDirection {
-             // A missing entry reads as ASC. The first call to GetSortDirection therefore yields
-             // DESC.
-             get { return ViewState["SortDirection"] as string ?? "ASC"; }
+             // A missing entry reads as DESC. The first call to GetSortDirection therefore yields
+             // ASC.
+             get { return ViewState["SortDirection"] as string ?? "DESC"; }
              set { ViewState["SortDirection"] = value; }
          }
 
@@ -118,10 +118,10 @@ namespace GUI.Controls {
          Category("Appearance"),
          Description("Whether the results summary should be shown.")]
          public bool ShowResultSummary {
-             // A missing entry reads as false, even though the designer attribute says true.
+             // A missing entry reads as true, as the designer attribute says.
              get {
                  if (ViewState["ShowResultSummary"] == null)
-                 return false; 
+                 return true; 
                  return (bool)ViewState["ShowResultSummary"];
              }
              set { ViewState["ShowResultSummary"] = value; }
@@ -480,9 +480,9 @@ namespace GUI.Controls {
             // SortExpression matches gets one.
             if (row.RowType == DataControlRowType.Header && AscendingImageUrl != null) {
                 for (int i = 0; i < fields.Length;i++) {
-                    if(SortExpression.Length > 0 && fields[i].SortExpression == SortExpression) {
+                    if(GridViewSortExpression.Length > 0 && fields[i].SortExpression == GridViewSortExpression) {
                         Image img = new Image();
-                        img.ImageUrl = (SortDirection == SortDirection.Ascending) ? AscendingImageUrl : DescendingImageUrl;
+                        img.ImageUrl = (GridViewSortDirection == "ASC") ? AscendingImageUrl : DescendingImageUrl;
                         img.Style.Add(HtmlTextWriterStyle.VerticalAlign, "TextTop");
                         row.Cells[i].Controls.Add(img);
                         break;
