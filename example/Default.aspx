@@ -19,10 +19,12 @@
         }
     }
 
-    // XGrid sorts and pages the DataTable in DataSource, so the grid is bound on every request.
+    // XGrid sorts and pages the DataTable in DataSource, so the grid gets it on every request.
+    // Postbacks rebuild the rows from view state, so it is bound on the first request only.
     protected void Page_Load(object sender, EventArgs e) {
         Grid.DataSource = Items;
-        Grid.DataBind();
+        if (!IsPostBack)
+            Grid.DataBind();
     }
 
     protected void Grid_RowInserting(object sender, GUI.Controls.GridViewInsertEventArgs e) {

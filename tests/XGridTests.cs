@@ -44,6 +44,11 @@ public class XGridTests : IClassFixture<Site> {
         ShowsRecords(grid, 11, 20, 25);
         grid.Click("first");
         ShowsRecords(grid, 1, 10, 25);
+
+        Browser source = Open("Sorted.aspx");
+        source.Click(">>");
+        Assert.Contains(">Bob<", source.Html);
+        Assert.DoesNotContain(">Ann<", source.Html);
     }
 
     [Fact]
@@ -58,6 +63,15 @@ public class XGridTests : IClassFixture<Site> {
         grid.Click(">>");
         Before(grid, ">Item 15<", ">Item 06<");
         Assert.DoesNotContain(">Item 16<", grid.Html);
+
+        Browser source = Open("Sorted.aspx");
+        source.Click("Name");
+        Assert.Contains(">Name</a><img src=\"asc.gif\"", source.Html);
+        source.Click(">>");
+        Assert.Contains(">Bob<", source.Html);
+        source.Click("Name");
+        Assert.Contains(">Name</a><img src=\"desc.gif\"", source.Html);
+        Assert.DoesNotContain(">Ann<", source.Html);
     }
 
     [Fact]

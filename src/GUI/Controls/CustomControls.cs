@@ -270,10 +270,16 @@ namespace GUI.Controls {
              Utils.Debugger.WriteIf("From OnSorting");
              PageIndex = pageIndex;
              
-             // SortDataTable only sorts a DataTable source. Any other source becomes an empty
-             // DataView.
-             DataSource = this.SortDataTable(DataSource as DataTable, false);
-             DataBind();
+             // A grid bound through DataSourceID is sorted by its data source, in the direction
+             // GetSortDirection gives. Otherwise SortDataTable only sorts a DataTable source, and
+             // any other source becomes an empty DataView.
+             if (IsBoundUsingDataSourceID) {
+                 e.SortDirection = GetSortDirection() == "ASC" ? SortDirection.Ascending : SortDirection.Descending;
+             }
+             else {
+                 DataSource = this.SortDataTable(DataSource as DataTable, false);
+                 DataBind();
+             }
          }
 
 
@@ -577,8 +583,9 @@ namespace GUI.Controls {
         /// </summary>
         protected override void OnPageIndexChanging(GridViewPageEventArgs e) {
             // The current sort direction is reapplied without flipping it, so changing page keeps
-            // the order the user chose.
-            DataSource = this.SortDataTable(DataSource as DataTable, true);
+            // the order the user chose. A grid bound through DataSourceID keeps its data source.
+            if (!IsBoundUsingDataSourceID)
+                DataSource = this.SortDataTable(DataSource as DataTable, true);
             PageIndex = e.NewPageIndex;
             Utils.Debugger.WriteIf("From OnPageIndexChanging");
             DataBind();
@@ -721,7 +728,9 @@ namespace GUI.Controls {
         protected override void LoadViewState(object savedState) {
             base.LoadViewState(((Pair)savedState).First);
             // Rebuilds the child controls, insert row included, right after state is restored, so
-            // posted commands from those rows can be routed.
+            // posted commands from those rows can be routed. OnInit has already created them
+            // empty (GvPageSize reads Rows), so they are marked as not created first.
+            ChildControlsCreated = false;
             this.EnsureChildControls();
         }
 
