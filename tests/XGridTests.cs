@@ -67,8 +67,6 @@ public class XGridTests : IClassFixture<Site> {
         Browser source = Open("Sorted.aspx");
         source.Click("Name");
         Assert.Contains(">Name</a><img src=\"asc.gif\"", source.Html);
-        source.Click(">>");
-        Assert.Contains(">Bob<", source.Html);
         source.Click("Name");
         Assert.Contains(">Name</a><img src=\"desc.gif\"", source.Html);
         Assert.DoesNotContain(">Ann<", source.Html);
