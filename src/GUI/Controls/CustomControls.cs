@@ -55,10 +55,8 @@ namespace GUI.Controls {
              // value of 10 is stored as 10, and a value of 30 is stored as 25.
              set {
                  try {
-                     int pagesize = value;
-                     HttpContext.Current.Session["GvPageSize" + this.ID] = pagesize;
-                     Convert.ToInt64(pagesize);
-                     if (pagesize >= this.DataSourceCount || pagesize < 0) {
+                     HttpContext.Current.Session["GvPageSize" + this.ID] = value;
+                     if (value >= this.DataSourceCount || value < 0) {
                          HttpContext.Current.Session["GvPageSize" + this.ID] = this.DataSourceCount;
                          Utils.Debugger.WriteIf("The DataSourceCount is " + System.Convert.ToString(DataSourceCount));
                          this.PageIndex = 0;
@@ -266,9 +264,7 @@ namespace GUI.Controls {
          protected override void OnSorting(GridViewSortEventArgs e) {
              Utils.Debugger.WriteIf("OnSorting START");
              GridViewSortExpression = e.SortExpression;
-             int pageIndex = PageIndex;
              Utils.Debugger.WriteIf("From OnSorting");
-             PageIndex = pageIndex;
              
              // A grid bound through DataSourceID is sorted by its data source, in the direction
              // GetSortDirection gives. Otherwise SortDataTable only sorts a DataTable source, and
@@ -647,7 +643,7 @@ namespace GUI.Controls {
                         // Text over 50 characters is replaced by a link whose title holds the full
                         // text, so it is read on hover.
                         if (cell.Text.Length > 50) {
-                            string anchorMessage = cell.Text.ToString();
+                            string anchorMessage = cell.Text;
                             cell.Controls.Clear();
                             cell.Text = "<a href=\"#\" title=\"" + anchorMessage + "\">long text hold you mouse over to read</a>";
                         }
@@ -682,7 +678,7 @@ namespace GUI.Controls {
 
                         string originalValue = cell.Text;
                         if (cell.Text.Length > 50) {
-                            string anchorMessage = cell.Text.ToString();
+                            string anchorMessage = cell.Text;
                             cell.Controls.Clear();
                             cell.Text = "<a href=\"#\" title=\"" + anchorMessage + "\">long text hold you mouse over to read</a>";
                         }
