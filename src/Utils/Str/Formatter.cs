@@ -11,10 +11,10 @@ namespace Utils.Str {
        public static bool FormatDecimalNum(ref string filledValue) {
             try {
                 double originalValue;
-                System.Globalization.CultureInfo myCI = GetCultureInfoToUse();
-                System.Globalization.CultureInfo myNfi = GetDataBaseCulture();
-                originalValue = Convert.ToDouble(filledValue, myNfi);
-                filledValue = String.Format(myCI, "{0:N3}", originalValue);
+                System.Globalization.CultureInfo displayCulture = GetCultureInfoToUse();
+                System.Globalization.CultureInfo dataBaseCulture = GetDataBaseCulture();
+                originalValue = Convert.ToDouble(filledValue, dataBaseCulture);
+                filledValue = String.Format(displayCulture, "{0:N3}", originalValue);
                 return true;
             }
             catch (FormatException) {
